@@ -5,12 +5,10 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using DrumSession;
 using GameStateManagement;
 using DrumSession.Sounds;
-using DrumSession.Drums.Helpers;
 using DrumSession.DrumSet;
 using DrumSession.Helpers;
 

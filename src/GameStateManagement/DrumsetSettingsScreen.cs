@@ -408,7 +408,7 @@ namespace GameStateManagement
             #region modify drums - handle input
             if (m_drumModState == DrumSettingsState.MODIFY_DRUMS)
             {
-                if (input.IsNewButtonPress(Buttons.LeftStickRight) || input.IsNewButtonPress(Buttons.DPadRight))
+                if (input.IsNewButtonPress(Buttons.LeftThumbstickRight) || input.IsNewButtonPress(Buttons.DPadRight))
                 {
                     // Wraps around: moving right past the last drum returns to index 0, and moving
                     // left from 0 goes to Count-1.
@@ -419,7 +419,7 @@ namespace GameStateManagement
                     }
                     Sound.Play(Sound.SoundsEnum.menu_move);
                 }
-                if (input.IsNewButtonPress(Buttons.LeftStickLeft) || input.IsNewButtonPress(Buttons.DPadLeft))
+                if (input.IsNewButtonPress(Buttons.LeftThumbstickLeft) || input.IsNewButtonPress(Buttons.DPadLeft))
                 {
                     m_iSelectedDrum--;
                     if (m_iSelectedDrum == -1)
@@ -907,7 +907,7 @@ namespace GameStateManagement
                 if (DateTime.Now < m_SliderMenuActiveTime)
                     return;
 
-                if (input.IsButtonPress(Buttons.DPadRight) || input.IsButtonPress(Buttons.LeftStickRight))
+                if (input.IsButtonPress(Buttons.DPadRight) || input.IsButtonPress(Buttons.LeftThumbstickRight))
                 {
                     m_HelpBox.Close();
                     m_HelpBox.IsOverHelpArea = false;
@@ -935,7 +935,7 @@ namespace GameStateManagement
                                 (float)m_ModifiedDrum.Reverb);
                 }
 
-                if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftStickLeft))
+                if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftThumbstickLeft))
                 {
                     m_HelpBox.Close();
                     m_HelpBox.IsOverHelpArea = false;
@@ -983,7 +983,7 @@ namespace GameStateManagement
                 if (DateTime.Now < m_SliderMenuActiveTime)
                     return;
 
-                if (input.IsButtonPress(Buttons.DPadRight) || input.IsButtonPress(Buttons.LeftStickRight))
+                if (input.IsButtonPress(Buttons.DPadRight) || input.IsButtonPress(Buttons.LeftThumbstickRight))
                 {
                     m_HelpBox.Close();
                     m_HelpBox.IsOverHelpArea = false;
@@ -1009,7 +1009,7 @@ namespace GameStateManagement
                                 (float)m_ModifiedDrum.Reverb);
                 }
 
-                if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftStickLeft))
+                if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftThumbstickLeft))
                 {
                     m_HelpBox.Close();
                     m_HelpBox.IsOverHelpArea = false;
@@ -1056,7 +1056,7 @@ namespace GameStateManagement
                 if (DateTime.Now < m_SliderMenuActiveTime)
                     return;
 
-                if (input.IsButtonPress(Buttons.DPadRight) || input.IsButtonPress(Buttons.LeftStickRight))
+                if (input.IsButtonPress(Buttons.DPadRight) || input.IsButtonPress(Buttons.LeftThumbstickRight))
                 {
                     m_HelpBox.Close();
                     m_HelpBox.IsOverHelpArea = false;
@@ -1082,7 +1082,7 @@ namespace GameStateManagement
                                 (float)m_ModifiedDrum.Reverb);
                 }
 
-                if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftStickLeft))
+                if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftThumbstickLeft))
                 {
                     m_HelpBox.Close();
                     m_HelpBox.IsOverHelpArea = false;
@@ -1705,7 +1705,7 @@ namespace GameStateManagement
 
             // SpriteBatch turns the depth buffer off, so it is turned back on before the 3D model
             // is drawn.
-            ScreenManager.GraphicsDevice.RenderState.DepthBufferEnable = true;
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             m_DrumSetModel.CopyAbsoluteBoneTransformsTo(m_modelTransforms);
             foreach (ModelMesh mesh in m_DrumSetModel.Meshes)
@@ -1857,7 +1857,7 @@ namespace GameStateManagement
         {
             // The board is drawn half transparent while browsing and fully opaque in single-drum
             // editing.
-            byte alpha = 127;
+            int alpha = 127;
 
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;

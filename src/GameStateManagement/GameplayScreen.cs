@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using ParticleSample;
 using System.Diagnostics;
@@ -351,16 +350,15 @@ namespace GameStateManagement
             int nIndex = 1;
 
 
-            // With 16 entries, the cast truncates a value taken from the range 1 to 16, so the
-            // last entry is picked only if the random value reaches 16 exactly. The same system
-            // can land in several slots.
-            nIndex1 = (int)ParticleSystem.RandomBetween(1,m_ParticleEffects.Count);
+            // With 16 entries, the cast truncates a value taken from the range 1 to 17, so every
+            // entry from 1 to 16 can be picked. The same system can land in several slots.
+            nIndex1 = (int)ParticleSystem.RandomBetween(1,m_ParticleEffects.Count + 1);
 
-            nIndex2 = (int)ParticleSystem.RandomBetween(1, m_ParticleEffects.Count);
+            nIndex2 = (int)ParticleSystem.RandomBetween(1, m_ParticleEffects.Count + 1);
 
-            nIndex3 = (int)ParticleSystem.RandomBetween(1, m_ParticleEffects.Count);
+            nIndex3 = (int)ParticleSystem.RandomBetween(1, m_ParticleEffects.Count + 1);
 
-            nIndex4 = (int)ParticleSystem.RandomBetween(1, m_ParticleEffects.Count);
+            nIndex4 = (int)ParticleSystem.RandomBetween(1, m_ParticleEffects.Count + 1);
 
             foreach (KeyValuePair<String, ParticleSystem> kvp in m_ParticleEffects)
             {
@@ -397,7 +395,7 @@ namespace GameStateManagement
         public override void Update(GameTime gameTime, bool
             otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            // The background burst is requested during any second of total real time that is a
+            // The background burst is requested during any second of total game time that is a
             // multiple of 6, such as 0, 6, 12 and so on. Seconds is the component from 0 to 59, so
             // the pattern restarts every minute.
             int nAux = 6;
@@ -430,7 +428,7 @@ namespace GameStateManagement
             }
 
 
-            if (gameTime.TotalRealTime.Seconds % (nAux) == 0)
+            if (gameTime.TotalGameTime.Seconds % (nAux) == 0)
             {
                 bUpdateBackground = true;
             }

@@ -29,7 +29,7 @@ namespace GameStateManagement
         string menuTitle;
 
         // menu style
-        const byte MENU_PANEL_ALPHA = 200;
+        const int MENU_PANEL_ALPHA = 200;
         private const int HORIZ_PAD = 25;
         private const int VERT_PAD = 40;
         private const int LEFT_BORDER = 80;

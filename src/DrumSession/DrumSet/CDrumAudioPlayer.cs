@@ -142,7 +142,7 @@ namespace DrumSession.DrumSet
                         break;
                     }
 
-                    if (CDrumStep.Actions.silence == drumStep.Action)
+                    if (CDrumStep.StepAction.STEP_DELAY == drumStep.Action)
                     {
                         // Silence sleeps in 50 ms slices, so the delay rounds up to a multiple of
                         // 50. For example, a DelayTime of 120 waits 150 ms, and 0 still waits 50.

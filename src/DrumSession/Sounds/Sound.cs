@@ -121,16 +121,16 @@ namespace DrumSession.Sounds
 				string directory = DrumSession.Helpers.Directories.SoundsDirectory;
 
                 audioEngine = new AudioEngine(Path.Combine(directory, "xactDrumSessionAudio.xgs"));
-                waveBank = new WaveBank(audioEngine, Path.Combine(directory, "Wave Bank.xwb"));
-				if (waveBank != null)
-				{
-                    soundBank = new SoundBank(audioEngine, Path.Combine(directory, "Sound Bank.xsb"));
-				}
                 // SetVolumes only checks audioEngine, so these three categories must be assigned
                 // whenever the engine is. The names must match the categories in the XACT project.
                 defaultCategory = audioEngine.GetCategory("Default");
                 drumsCategory = audioEngine.GetCategory("Drums");
                 musicCategory = audioEngine.GetCategory("Music");
+                waveBank = new WaveBank(audioEngine, Path.Combine(directory, "Wave Bank.xwb"));
+				if (waveBank != null)
+				{
+                    soundBank = new SoundBank(audioEngine, Path.Combine(directory, "Sound Bank.xsb"));
+				}
                 // Applies the saved levels at once so the first cue plays at the stored volume.
                 SetVolumes(DrumSession.Helpers.GameSettings.Default.SoundVolume, DrumSession.Helpers.GameSettings.Default.MusicVolume, DrumSession.Helpers.GameSettings.Default.DrumVolume);
 			}
