@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using GameStateManagement;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -28,6 +29,7 @@ namespace DrumSession.Tests
         int m_iWaitFrames;
         DateTime m_Deadline = DateTime.Now.AddSeconds(TIMEOUT_SECONDS);
         bool m_bFinished;
+        bool m_bExitExpected;
         int m_iFrames;
         int m_iHandledFrame = -1;
         string m_strArgument;
@@ -108,7 +110,7 @@ namespace DrumSession.Tests
                 driver.m_Scripts.Push(Connect());
                 game.Components.Add(driver);
                 game.Run();
-                if (!driver.m_bFinished)
+                if (!driver.m_bFinished && !driver.m_bExitExpected)
                 {
                     throw new InvalidOperationException("The game ended before the script did");
                 }
@@ -128,14 +130,52 @@ namespace DrumSession.Tests
         }
 
         /// <summary>
-        /// A press and release of a button, two frames each.
+        /// A press of a button for one frame, then two frames released. The game may update
+        /// several times in a frame; a longer hold could count as the menus' held scrolling.
         /// </summary>
         public IEnumerable Press(Buttons button)
         {
             CVirtualPad.Set(button, true);
-            yield return 2;
+            yield return null;
             CVirtualPad.Set(button, false);
             yield return 2;
+        }
+
+        /// <summary>
+        /// Yielded by a script whose next step makes the game exit.
+        /// </summary>
+        public IEnumerable ExpectExit()
+        {
+            m_bExitExpected = true;
+            yield break;
+        }
+
+        /// <summary>
+        /// A private or protected field of one of the game's objects.
+        /// </summary>
+        public static T Field<T>(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                if (field != null)
+                {
+                    return (T)field.GetValue(target);
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        /// <summary>
+        /// The cues that the sound engine is playing now.
+        /// </summary>
+        public static List<Cue> PlayingCues()
+        {
+            List<Cue> cues = Field<List<Cue>>(DrumSession.Sounds.Sound.audioEngine, "ActiveCues");
+            lock (Field<object>(DrumSession.Sounds.Sound.audioEngine, "UpdateLock"))
+            {
+                return cues.Where(cue => cue.IsPlaying).ToList();
+            }
         }
 
         /// <summary>
