@@ -138,7 +138,8 @@ namespace DrumSession.DrumSet
         {
             get
             {
-                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
+                                                              Environment.SpecialFolderOption.Create),
                                     "DrumSession");
             }
         }
