@@ -78,7 +78,7 @@ namespace GameStateManagement
             foreach (CDrumSetSettings.DrumControls control in Enum.GetValues(typeof(CDrumSetSettings.DrumControls)))
             {
                 if (control == CDrumSetSettings.DrumControls.CNTL_EMPTY ||
-                    ControllerOf(control) <= CDrumSetSettings.ActiveControllerCount)
+                    CDrumSetSettings.ControllerOf(control) <= CDrumSetSettings.ActiveControllerCount)
                 {
                     m_Controls.Add(control);
                 }
@@ -163,13 +163,12 @@ namespace GameStateManagement
                                  0.0f, Vector2.Zero, 0.5f, SpriteEffects.None, 0);
 
                 // The doubled AA, XX and YY are a drum kit controller's cymbals.
-                string strControl = control.ToString();
-                string strButton = strControl.Substring(5, strControl.Length - 6);
+                string strButton = CDrumSetSettings.ButtonOf(control);
                 if (strButton.Length == 2 && strButton[0] == strButton[1])
                 {
                     strButton = strButton[0] + " cymbal";
                 }
-                spriteBatch.DrawString(font, strButton + "  (" + ControllerOf(control).ToString() + ")",
+                spriteBatch.DrawString(font, strButton + "  (" + CDrumSetSettings.ControllerOf(control).ToString() + ")",
                                        new Vector2(position.X + 40, position.Y), color);
             }
 
@@ -177,14 +176,5 @@ namespace GameStateManagement
         }
 
         #endregion
-
-        /// <summary>
-        /// The controller number a control's name ends in.
-        /// </summary>
-        private static int ControllerOf(CDrumSetSettings.DrumControls control)
-        {
-            string strControl = control.ToString();
-            return strControl[strControl.Length - 1] - '0';
-        }
     }
 }

@@ -161,7 +161,7 @@ namespace DrumSession.DrumSet
                 return -1;
             }
 
-            int iController = control.ToString().EndsWith("1") ? 0 : 1;
+            int iController = CDrumSetSettings.ControllerOf(control) - 1;
             return iController < CDrumSetSettings.ActiveControllerCount ? iController : -1;
         }
 
@@ -171,8 +171,7 @@ namespace DrumSession.DrumSet
         /// </summary>
         private static bool IsControlDown(GamePadState state, CDrumSetSettings.DrumControls control)
         {
-            string strControl = control.ToString();
-            string strButton = strControl.Substring(5, strControl.Length - 6);
+            string strButton = CDrumSetSettings.ButtonOf(control);
             bool bCymbal = state.IsButtonDown(Buttons.RightShoulder);
 
             switch (strButton)

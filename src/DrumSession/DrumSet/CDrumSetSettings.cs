@@ -257,6 +257,24 @@ namespace DrumSession.DrumSet
         }
 
         /// <summary>
+        /// The button part of a control's name: "A", "AA", "DUP" and so on.
+        /// </summary>
+        public static string ButtonOf(DrumControls control)
+        {
+            string strControl = control.ToString();
+            return strControl.Substring(5, strControl.Length - 6);
+        }
+
+        /// <summary>
+        /// The controller number, 1 or 2, that a control's name ends in.
+        /// </summary>
+        public static int ControllerOf(DrumControls control)
+        {
+            string strControl = control.ToString();
+            return strControl[strControl.Length - 1] - '0';
+        }
+
+        /// <summary>
         /// Names the drum and adds it to the player's saved drums; a name already taken gets a
         /// number. Returns false when the storage cannot be written.
         /// </summary>
