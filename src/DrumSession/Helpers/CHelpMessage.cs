@@ -163,15 +163,15 @@ namespace DrumSession.Helpers
 
             Rectangle recBox = new Rectangle((int)m_Position.X - BORDER, (int)m_Position.Y - BORDER,
                                              (int)size.X + BORDER * 2, (int)size.Y + BORDER * 2);
-            byte alpha = (byte)(m_fFade * 255);
+            int alpha = (int)(m_fFade * 255);
 
             m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend);
-            m_SpriteBatch.Draw(m_Background, recBox, new Color(255, 255, 200, (int)alpha));
+            m_SpriteBatch.Draw(m_Background, recBox, new Color(255, 255, 200, alpha));
 
             Vector2 linePosition = m_Position;
             foreach (string strLine in m_Lines)
             {
-                m_SpriteBatch.DrawString(m_Font, strLine, linePosition, new Color(0, 0, 0, (int)alpha),
+                m_SpriteBatch.DrawString(m_Font, strLine, linePosition, new Color(0, 0, 0, alpha),
                                          0, Vector2.Zero, m_fFontScale, SpriteEffects.None, 0);
                 linePosition.Y += m_Font.LineSpacing * m_fFontScale;
             }
