@@ -1618,7 +1618,7 @@ namespace GameStateManagement
                 fade = TransitionAlpha;
             }
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
             spriteBatch.Draw(m_backgroundTexture, fullscreen, new Color(fade, fade, fade));
 
             // draw on-screen help

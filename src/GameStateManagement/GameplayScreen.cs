@@ -542,7 +542,7 @@ namespace GameStateManagement
         {
             SpriteBatch batch = ScreenManager.SpriteBatch;
 
-            batch.Begin();
+            batch.Begin(SpriteBlendMode.AlphaBlend);
 
             Viewport viewport = ScreenManager.GraphicsDevice.Viewport;
 

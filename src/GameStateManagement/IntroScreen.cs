@@ -168,7 +168,7 @@ namespace GameStateManagement
                 texture = m_introTexture5;
             }
 
-            spriteBatch.Begin();
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
 
             // The transition alpha tints the slide and the title, so both fade in and out. The
             // text below uses a fixed Wheat color and does not fade.

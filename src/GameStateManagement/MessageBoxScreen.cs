@@ -38,7 +38,6 @@ namespace GameStateManagement
         #region Events
 
         public event EventHandler<EventArgs> Accepted;
-        public event EventHandler<EventArgs> Cancelled;
 
         #endregion
 
@@ -103,12 +102,6 @@ namespace GameStateManagement
             else if (input.MenuCancel)
             {
                 m_LastPlayerIndex = input.LastPlayerIndex;
-
-                if (Cancelled != null)
-                {
-                    Cancelled(this, EventArgs.Empty);
-                }
-
                 ExitScreen();
             }
         }

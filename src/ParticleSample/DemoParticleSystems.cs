@@ -217,8 +217,8 @@ namespace ParticleSample
         }
         float m_fColorBias = 0.005f;
         /// <summary>
-        /// Red and green both shift by 0.005 per update; the bias flips sign only when RedColor
-        /// lands exactly on 0 or 1, so floating-point accumulation may step past either bound.
+        /// Red and green both shift by 0.005 per update; the colour setters clamp to 0..1, so
+        /// RedColor lands on either bound and the bias flips sign there.
         /// </summary>
         protected override void UpdateColors()
         {

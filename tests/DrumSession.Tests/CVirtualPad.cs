@@ -14,33 +14,21 @@ namespace DrumSession.Tests
         const int SDL_JOYSTICK_TYPE_GAMECONTROLLER = 1;
 
         [DllImport(SDL)] static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
-        [DllImport(SDL)] static extern int SDL_JoystickDetachVirtual(int deviceIndex);
         [DllImport(SDL)] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
         [DllImport(SDL)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
 
         static IntPtr m_Joystick = IntPtr.Zero;
-        static int m_iDeviceIndex = -1;
 
         /// <summary>
         /// Plugs the controller in; MonoGame picks it up at its next event poll.
         /// </summary>
         public static void Attach()
         {
-            m_iDeviceIndex = SDL_JoystickAttachVirtual(SDL_JOYSTICK_TYPE_GAMECONTROLLER, 6, 15, 0);
-            m_Joystick = SDL_JoystickOpen(m_iDeviceIndex);
+            int iDeviceIndex = SDL_JoystickAttachVirtual(SDL_JOYSTICK_TYPE_GAMECONTROLLER, 6, 15, 0);
+            m_Joystick = SDL_JoystickOpen(iDeviceIndex);
             if (m_Joystick == IntPtr.Zero)
             {
                 throw new InvalidOperationException("SDL virtual controller could not be opened");
-            }
-        }
-
-        public static void Detach()
-        {
-            if (m_iDeviceIndex >= 0)
-            {
-                SDL_JoystickDetachVirtual(m_iDeviceIndex);
-                m_iDeviceIndex = -1;
-                m_Joystick = IntPtr.Zero;
             }
         }
 

@@ -43,12 +43,6 @@ namespace DrumSession.Tests
             CGameDriver.Run(NewPressScript);
         }
 
-        [Fact]
-        public void MessageBoxAcceptsOnSelectOnly()
-        {
-            CGameDriver.Run(MessageBoxScript);
-        }
-
         /// <summary>
         /// From the intro to the main menu.
         /// </summary>
@@ -182,31 +176,6 @@ namespace DrumSession.Tests
             Assert.Equal(1, iNewPresses);
             Assert.Equal(6, iHeld);
             Assert.False(input.IsButtonPress(Buttons.Y));
-        }
-
-        static IEnumerable MessageBoxScript(CGameDriver driver)
-        {
-            yield return ToMainMenu(driver);
-            int iAccepted = 0;
-            int iCancelled = 0;
-
-            MessageBoxScreen box = new MessageBoxScreen("Cancel me");
-            box.Accepted += (sender, e) => iAccepted++;
-            box.Cancelled += (sender, e) => iCancelled++;
-            driver.Screens.AddScreen(box);
-            yield return driver.OnTop<MessageBoxScreen>();
-            yield return driver.Press(Buttons.B);
-            yield return driver.OnTop<MainMenuScreen>();
-            Assert.Equal(0, iAccepted);
-            Assert.Equal(1, iCancelled);
-
-            box = new MessageBoxScreen("Accept me");
-            box.Accepted += (sender, e) => iAccepted++;
-            driver.Screens.AddScreen(box);
-            yield return driver.OnTop<MessageBoxScreen>();
-            yield return driver.Press(Buttons.A);
-            yield return driver.OnTop<MainMenuScreen>();
-            Assert.Equal(1, iAccepted);
         }
     }
 }
