@@ -101,7 +101,6 @@ namespace GameStateManagement
             }
             else if (input.MenuCancel)
             {
-                m_LastPlayerIndex = input.LastPlayerIndex;
                 ExitScreen();
             }
         }
