@@ -112,8 +112,9 @@ namespace DrumSession.DrumSet
             if (null != m_Thread)
             {
                 Stop();
-                // Waits a fixed 100 ms instead of joining the thread before clearing the steps.
-                Thread.Sleep(100);
+                // Waits for the playback thread to end, so the steps are never cleared while it
+                // walks them.
+                m_Thread.Join();
             }
 
             m_Steps.Clear();
