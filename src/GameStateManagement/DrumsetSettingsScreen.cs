@@ -194,6 +194,12 @@ namespace GameStateManagement
         /// any MODIFY_DRUMS or MODIFY_SINGLE_DRUM input or draw runs.
         /// </summary>
         private CDrumSet m_DrumSetCopy;
+
+        /// <summary>
+        /// The kit the working copy was made from; it is the active kit again when the changes
+        /// are discarded.
+        /// </summary>
+        private CDrumSet m_DrumSetOriginal;
         #endregion        
 
         #region help box
@@ -518,15 +524,15 @@ namespace GameStateManagement
         void CancelSaveMessageAccepted(object sender, EventArgs e)
         {
             // Both discard prompts use this handler, so it tells them apart by the current state.
-            // In MODIFY_DRUMS it leaves kit editing; otherwise it drops the single-drum edit and
-            // returns to drum selection.
+            // In MODIFY_DRUMS it leaves kit editing and puts back the kit the working copy was
+            // made from; otherwise it drops the single-drum edit and returns to drum selection.
             if (m_drumModState == DrumSettingsState.MODIFY_DRUMS)
             {
                 m_drumModState = DrumSettingsState.MODIFY_NONE;
 
                 if (m_bDrumSetHasBeenModified)
                 {
-                    CDrumSetSettings.ActiveDrumSet = m_DrumSetCopy;
+                    CDrumSetSettings.ActiveDrumSet = m_DrumSetOriginal;
                 }
                 m_bDrumSetHasBeenModified = false;
             }
@@ -1499,7 +1505,8 @@ namespace GameStateManagement
             // this is the working copy -- as soon as the user completes a change to a drum (hits B button), 
             // the copy is updated to reflect changes - this way all changes are recorded in one spot but they
             // are only saved when the user wants to save the changes
-            m_DrumSetCopy = new CDrumSet(CDrumSetSettings.ActiveDrumSet);
+            m_DrumSetOriginal = CDrumSetSettings.ActiveDrumSet;
+            m_DrumSetCopy = new CDrumSet(m_DrumSetOriginal);
         }
 
 
@@ -1555,6 +1562,11 @@ namespace GameStateManagement
                     // Once the rotation is 0, the negative-value check above no longer fires, so
                     // the kit stays still while the user edits.
                     m_fYRotation = 0.0f;
+                }
+                else if (m_fYRotation == 0.0f)
+                {
+                    // The spin was stopped for editing; the idle swing starts again.
+                    m_fYRotation = Y_ROT_DEGREES;
                 }
                 else
                 {

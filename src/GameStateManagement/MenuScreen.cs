@@ -380,7 +380,7 @@ namespace GameStateManagement
                     {
                         MenuEntry menuEntry = menuEntries[i];
 
-                        if (i <= MAX_MENU_COUNT)
+                        if (i < MAX_MENU_COUNT)
                         {
                             position.Y += menuEntry.GetHeight(this);
                         }

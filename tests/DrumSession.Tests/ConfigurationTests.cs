@@ -38,6 +38,12 @@ namespace DrumSession.Tests
             CGameDriver.Run(KitPreviewScript);
         }
 
+        [Fact]
+        public void DiscardedKitChangesLeaveTheActiveKit()
+        {
+            CGameDriver.Run(DiscardScript);
+        }
+
         static IEnumerable ToConfiguration(CGameDriver driver)
         {
             yield return OptionsTests.ToOptions(driver);
@@ -154,6 +160,26 @@ namespace DrumSession.Tests
             yield return driver.OnTop<MessageBoxScreen>();
             Assert.StartsWith("Not allowed", CGameDriver.Field<string>(driver.Top, "m_strMessage"));
             Assert.DoesNotContain("hihat_close1 2", CDrumSetSettings.AllDrums.Keys);
+        }
+
+        static IEnumerable DiscardScript(CGameDriver driver)
+        {
+            Guide.SimulateTrialMode = false;
+            yield return ToHiHat(driver);
+
+            // Another hi-hat from the drum list changes the working copy of the kit.
+            yield return driver.Press(Buttons.A);
+            yield return driver.OnTop<ListMenuScreen>();
+            yield return driver.Press(Buttons.DPadDown);
+            yield return driver.Press(Buttons.A);
+            yield return driver.OnTop<DrumsetSettingsScreen>();
+            yield return driver.Press(Buttons.B);
+            yield return driver.Press(Buttons.B);
+            yield return driver.OnTop<MessageBoxScreen>();
+            Assert.StartsWith("Drum set modifications will be lost", CGameDriver.Field<string>(driver.Top, "m_strMessage"));
+            yield return driver.Press(Buttons.A);
+            yield return driver.OnTop<DrumsetSettingsScreen>();
+            Assert.Same(CDrumSetSettings.AllDrumSets["Standard1"], CDrumSetSettings.ActiveDrumSet);
         }
 
         static IEnumerable KitPreviewScript(CGameDriver driver)
