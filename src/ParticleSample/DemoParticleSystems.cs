@@ -201,7 +201,7 @@ namespace ParticleSample
             maxNumParticles = 20;
 
             // some spinning looks better than no spinning
-            minRotationSpeed = - MathHelper.ToRadians(-10);
+            minRotationSpeed = MathHelper.ToRadians(-10);
             maxRotationSpeed = MathHelper.ToRadians(10);
 
             spriteBlendMode = SpriteBlendMode.Additive;
