@@ -1467,9 +1467,9 @@ namespace GameStateManagement
         /// <summary>
         /// plays a demonstration beat with the drum kit that currently has focus in the list
         /// </summary>
-        /// <param name="sendder"></param>
+        /// <param name="sender"></param>
         /// <param name="e"></param>
-        void mnuDrumKitItemFocus(object sendder, EventArgs e)
+        void mnuDrumKitItemFocus(object sender, EventArgs e)
         {
             // Raises the drum volume to 3.0 while kits are previewed; mnuDrumKitExit restores it.
             Sound.SetVolumes(GameSettings.Default.SoundVolume,
@@ -1903,13 +1903,13 @@ namespace GameStateManagement
 
             Color boardColor = new Color(2, 2, 2, 100); // dark board
             Color itemColor = new Color(0, 0, 0, alpha);
-            Color silderColor = new Color(alpha, alpha, alpha, alpha);
+            Color panelColor = new Color(alpha, alpha, alpha, alpha);
 
             // board around settings
             spriteBatch.Draw(m_drumInfoTexture, recInfoBoard, boardColor);
             recInfoBoard.X -= 5;
             recInfoBoard.Y -= 5;
-            spriteBatch.Draw(m_drumInfoTexture, recInfoBoard, silderColor);
+            spriteBatch.Draw(m_drumInfoTexture, recInfoBoard, panelColor);
            
             if (m_iSelectedMenuItem == MENU_DRUM_NAME && m_drumModState == DrumSettingsState.MODIFY_SINGLE_DRUM)
             {

@@ -52,8 +52,7 @@ namespace GameStateManagement
         {
             IsPopup = true;
             DrawMenuTitle = false;
-            // The spelling matches the base class member.
-            ScollEnabled = true;
+            ScrollEnabled = true;
         }
 
         /// <summary>

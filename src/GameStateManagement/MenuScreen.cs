@@ -107,7 +107,7 @@ namespace GameStateManagement
         }
 
 
-        public bool ScollEnabled
+        public bool ScrollEnabled
         {
             get { return m_bScrollEnabled; }
             set { m_bScrollEnabled = value; }
