@@ -56,9 +56,9 @@ namespace ParticleSample
         /// </summary>
         protected override Vector2 PickRandomDirection()
         {
-            float angle1 = RandomBetween(-40, 40);
-            float angle2 = RandomBetween(-2, 2);
-            return new Vector2(angle1, angle2);
+            float directionX = RandomBetween(-40, 40);
+            float directionY = RandomBetween(-2, 2);
+            return new Vector2(directionX, directionY);
         }  
 
     }
@@ -105,9 +105,9 @@ namespace ParticleSample
         /// </summary>
         protected override Vector2 PickRandomDirection()
         {
-            float angle1 = RandomBetween(-20, 5);
-            float angle2 = RandomBetween(-20, 5);
-            return new Vector2(angle1, angle2);
+            float directionX = RandomBetween(-20, 5);
+            float directionY = RandomBetween(-20, 5);
+            return new Vector2(directionX, directionY);
         }
 
     }
@@ -154,9 +154,9 @@ namespace ParticleSample
         {
             // No horizontal component and Y in -2 to 0, so the particles only ever move straight
             // up or not at all.
-            float angle1 = 0;
-            float angle2 = RandomBetween(-2, 0);
-            return new Vector2(angle1, angle2);
+            float directionX = 0;
+            float directionY = RandomBetween(-2, 0);
+            return new Vector2(directionX, directionY);
         }
 
         /// <summary>
@@ -209,11 +209,11 @@ namespace ParticleSample
 
         protected override Vector2 PickRandomDirection()
         {
-            float angle1 = RandomBetween(-5, 5);
+            float directionX = RandomBetween(-5, 5);
             // Y in -10 to 50 favours downward motion, with a little upward drift.
-            float angle2 = RandomBetween(-10, 50);
+            float directionY = RandomBetween(-10, 50);
             
-            return new Vector2(angle1,angle2);
+            return new Vector2(directionX,directionY);
         }
         float m_fColorBias = 0.005f;
         /// <summary>
@@ -273,11 +273,11 @@ namespace ParticleSample
 
         protected override Vector2 PickRandomDirection()
         {
-            float angle1 = 0;
+            float directionX = 0;
             // Arguments are given max-first; the result is a vertical-only direction between 0 and
             // -5, pointing upward.
-            float angle2 = RandomBetween(0, -5);
-            return new Vector2(angle1, angle2);
+            float directionY = RandomBetween(0, -5);
+            return new Vector2(directionX, directionY);
         }
 
         /// <summary>

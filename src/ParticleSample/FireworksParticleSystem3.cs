@@ -44,9 +44,9 @@ namespace ParticleSample
         protected override Vector2 PickRandomDirection()
         {
             // A little sideways drift and Y in 0 to 2, so the sparks fall at different speeds.
-            float angle1 = RandomBetween(-1, 1);
-            float angle2 = RandomBetween(0, 2);
-            return new Vector2(angle1, angle2);
+            float directionX = RandomBetween(-1, 1);
+            float directionY = RandomBetween(0, 2);
+            return new Vector2(directionX, directionY);
         }
 
         /// <summary>

@@ -43,9 +43,9 @@ namespace ParticleSample
         protected override Vector2 PickRandomDirection()
         {
             // X in -3 to 3 and Y in -1 to 0: a wide fan that opens sideways and slightly upward.
-            float angle1 = RandomBetween(-3, 3);
-            float angle2 = RandomBetween(-1, 0);
-            return new Vector2(angle1, angle2);
+            float directionX = RandomBetween(-3, 3);
+            float directionY = RandomBetween(-1, 0);
+            return new Vector2(directionX, directionY);
         }
 
         /// <summary>

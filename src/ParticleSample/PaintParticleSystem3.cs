@@ -43,9 +43,9 @@ namespace ParticleSample
         /// </summary>
         protected override Vector2 PickRandomDirection()
         {
-            float angle1 = RandomBetween(-10, 10);
-            float angle2 = RandomBetween(-10, 10);
-            return new Vector2(angle1, angle2);
+            float directionX = RandomBetween(-10, 10);
+            float directionY = RandomBetween(-10, 10);
+            return new Vector2(directionX, directionY);
         }
     }
 }

@@ -45,9 +45,9 @@ namespace ParticleSample
         /// </summary>
         protected override Vector2 PickRandomDirection()
         {
-            float angle1 = RandomBetween(-5, 5);
-            float angle2 = RandomBetween(-15, 0);
-            return new Vector2(angle1, angle2);
+            float directionX = RandomBetween(-5, 5);
+            float directionY = RandomBetween(-15, 0);
+            return new Vector2(directionX, directionY);
         }
     }
 }
