@@ -125,69 +125,69 @@ namespace GameStateManagement
 
              // The second constructor argument differs per system (1 to 8 here); each system is
              // initialized and then has its content loaded, in that order.
-             SunParticleSystem m_SunParticle = new SunParticleSystem(ScreenManager.Game,2);
-            m_SunParticle.Initialize();
-            m_SunParticle.LoadContent();
+             SunParticleSystem sunParticle = new SunParticleSystem(ScreenManager.Game,2);
+            sunParticle.Initialize();
+            sunParticle.LoadContent();
 
-            SunParticleSystem2 m_Sun2Particle = new SunParticleSystem2(ScreenManager.Game,1);
-            m_Sun2Particle.Initialize();
-            m_Sun2Particle.LoadContent();
+            SunParticleSystem2 sun2Particle = new SunParticleSystem2(ScreenManager.Game,1);
+            sun2Particle.Initialize();
+            sun2Particle.LoadContent();
 
-            SunParticleSystem3 m_Sun3Particle = new SunParticleSystem3(ScreenManager.Game,5);
-            m_Sun3Particle.Initialize();
-            m_Sun3Particle.LoadContent();
+            SunParticleSystem3 sun3Particle = new SunParticleSystem3(ScreenManager.Game,5);
+            sun3Particle.Initialize();
+            sun3Particle.LoadContent();
 
-            SunParticleSystem4 m_Sun4Particle = new SunParticleSystem4(ScreenManager.Game,2);
-            m_Sun4Particle.Initialize();
-            m_Sun4Particle.LoadContent();
+            SunParticleSystem4 sun4Particle = new SunParticleSystem4(ScreenManager.Game,2);
+            sun4Particle.Initialize();
+            sun4Particle.LoadContent();
 
-            DotsParticleSystem1 m_Dots1Particle = new DotsParticleSystem1(ScreenManager.Game,1);
-            m_Dots1Particle.Initialize();
-            m_Dots1Particle.LoadContent();
+            DotsParticleSystem1 dots1Particle = new DotsParticleSystem1(ScreenManager.Game,1);
+            dots1Particle.Initialize();
+            dots1Particle.LoadContent();
 
-             DotsParticleSystem2 m_Dots2Particle = new DotsParticleSystem2(ScreenManager.Game,1);
-            m_Dots2Particle.Initialize();
-            m_Dots2Particle.LoadContent();
+             DotsParticleSystem2 dots2Particle = new DotsParticleSystem2(ScreenManager.Game,1);
+            dots2Particle.Initialize();
+            dots2Particle.LoadContent();
 
-            DotsParticleSystem3 m_Dots3Particle = new DotsParticleSystem3(ScreenManager.Game,2);
-            m_Dots3Particle.Initialize();
-            m_Dots3Particle.LoadContent();
+            DotsParticleSystem3 dots3Particle = new DotsParticleSystem3(ScreenManager.Game,2);
+            dots3Particle.Initialize();
+            dots3Particle.LoadContent();
 
-            DotsParticleSystem4 m_Dots4Particle = new DotsParticleSystem4(ScreenManager.Game, 2);
-            m_Dots4Particle.Initialize();
-            m_Dots4Particle.LoadContent();
+            DotsParticleSystem4 dots4Particle = new DotsParticleSystem4(ScreenManager.Game, 2);
+            dots4Particle.Initialize();
+            dots4Particle.LoadContent();
 
-            FireworksParticleSystem1 m_Fireworks1Particle = new FireworksParticleSystem1(ScreenManager.Game, 6);
-            m_Fireworks1Particle.Initialize();
-            m_Fireworks1Particle.LoadContent();
+            FireworksParticleSystem1 fireworks1Particle = new FireworksParticleSystem1(ScreenManager.Game, 6);
+            fireworks1Particle.Initialize();
+            fireworks1Particle.LoadContent();
 
-            FireworksParticleSystem2 m_Fireworks2Particle = new FireworksParticleSystem2(ScreenManager.Game, 4);
-            m_Fireworks2Particle.Initialize();
-            m_Fireworks2Particle.LoadContent();
+            FireworksParticleSystem2 fireworks2Particle = new FireworksParticleSystem2(ScreenManager.Game, 4);
+            fireworks2Particle.Initialize();
+            fireworks2Particle.LoadContent();
 
-            FireworksParticleSystem3 m_Fireworks3Particle = new FireworksParticleSystem3(ScreenManager.Game, 2);
-            m_Fireworks3Particle.Initialize();
-            m_Fireworks3Particle.LoadContent();
+            FireworksParticleSystem3 fireworks3Particle = new FireworksParticleSystem3(ScreenManager.Game, 2);
+            fireworks3Particle.Initialize();
+            fireworks3Particle.LoadContent();
 
-            FireworksParticleSystem4 m_Fireworks4Particle = new FireworksParticleSystem4(ScreenManager.Game, 2);
-            m_Fireworks4Particle.Initialize();
-            m_Fireworks4Particle.LoadContent();
+            FireworksParticleSystem4 fireworks4Particle = new FireworksParticleSystem4(ScreenManager.Game, 2);
+            fireworks4Particle.Initialize();
+            fireworks4Particle.LoadContent();
 
-            PaintParticleSystem1 m_Paint1Particle = new PaintParticleSystem1(ScreenManager.Game, 8);
-            m_Paint1Particle.Initialize();
-            m_Paint1Particle.LoadContent();
+            PaintParticleSystem1 paint1Particle = new PaintParticleSystem1(ScreenManager.Game, 8);
+            paint1Particle.Initialize();
+            paint1Particle.LoadContent();
 
-            PaintParticleSystem2 m_Paint2Particle = new PaintParticleSystem2(ScreenManager.Game, 4);
-            m_Paint2Particle.Initialize();
-            m_Paint2Particle.LoadContent();
+            PaintParticleSystem2 paint2Particle = new PaintParticleSystem2(ScreenManager.Game, 4);
+            paint2Particle.Initialize();
+            paint2Particle.LoadContent();
 
-            PaintParticleSystem3 m_Paint3Particle = new PaintParticleSystem3(ScreenManager.Game, 4);
-            m_Paint3Particle.Initialize();
-            m_Paint3Particle.LoadContent();
+            PaintParticleSystem3 paint3Particle = new PaintParticleSystem3(ScreenManager.Game, 4);
+            paint3Particle.Initialize();
+            paint3Particle.LoadContent();
 
-            PaintParticleSystem4 m_Paint4Particle = new PaintParticleSystem4(ScreenManager.Game, 2);
-            m_Paint4Particle.Initialize();
-            m_Paint4Particle.LoadContent();
+            PaintParticleSystem4 paint4Particle = new PaintParticleSystem4(ScreenManager.Game, 2);
+            paint4Particle.Initialize();
+            paint4Particle.LoadContent();
 
             // The background systems share one class and tell their look apart only by
             // TextureName, which is set after Initialize and before LoadContent.
@@ -228,25 +228,25 @@ namespace GameStateManagement
 
             // Every key used in UpdateParticleSettings must be added here first, or the dictionary
             // lookup there throws KeyNotFoundException.
-            m_ParticleEffects.Add(ParticleEnums.HORIZON.ToString(), m_SunParticle);
-            m_ParticleEffects.Add(ParticleEnums.FLARE.ToString(),m_Sun2Particle);
-            m_ParticleEffects.Add(ParticleEnums.FLARE2.ToString(), m_Sun3Particle);
-            m_ParticleEffects.Add(ParticleEnums.FLARE3.ToString(), m_Sun4Particle);
+            m_ParticleEffects.Add(ParticleEnums.HORIZON.ToString(), sunParticle);
+            m_ParticleEffects.Add(ParticleEnums.FLARE.ToString(),sun2Particle);
+            m_ParticleEffects.Add(ParticleEnums.FLARE2.ToString(), sun3Particle);
+            m_ParticleEffects.Add(ParticleEnums.FLARE3.ToString(), sun4Particle);
 
-            m_ParticleEffects.Add(ParticleEnums.DOTS1.ToString(), m_Dots1Particle);
-            m_ParticleEffects.Add(ParticleEnums.DOTS2.ToString(), m_Dots2Particle);
-            m_ParticleEffects.Add(ParticleEnums.DOTS3.ToString(), m_Dots3Particle);
-            m_ParticleEffects.Add(ParticleEnums.DOTS4.ToString(), m_Dots4Particle);
+            m_ParticleEffects.Add(ParticleEnums.DOTS1.ToString(), dots1Particle);
+            m_ParticleEffects.Add(ParticleEnums.DOTS2.ToString(), dots2Particle);
+            m_ParticleEffects.Add(ParticleEnums.DOTS3.ToString(), dots3Particle);
+            m_ParticleEffects.Add(ParticleEnums.DOTS4.ToString(), dots4Particle);
 
-            m_ParticleEffects.Add(ParticleEnums.FIREWORKS1.ToString(), m_Fireworks1Particle);
-            m_ParticleEffects.Add(ParticleEnums.FIREWORKS2.ToString(), m_Fireworks2Particle);
-            m_ParticleEffects.Add(ParticleEnums.FIREWORKS3.ToString(), m_Fireworks3Particle);
-            m_ParticleEffects.Add(ParticleEnums.FIREWORKS4.ToString(), m_Fireworks4Particle);
+            m_ParticleEffects.Add(ParticleEnums.FIREWORKS1.ToString(), fireworks1Particle);
+            m_ParticleEffects.Add(ParticleEnums.FIREWORKS2.ToString(), fireworks2Particle);
+            m_ParticleEffects.Add(ParticleEnums.FIREWORKS3.ToString(), fireworks3Particle);
+            m_ParticleEffects.Add(ParticleEnums.FIREWORKS4.ToString(), fireworks4Particle);
 
-            m_ParticleEffects.Add(ParticleEnums.PAINT1.ToString(), m_Paint1Particle);
-            m_ParticleEffects.Add(ParticleEnums.PAINT2.ToString(), m_Paint2Particle);
-            m_ParticleEffects.Add(ParticleEnums.PAINT3.ToString(), m_Paint3Particle);
-            m_ParticleEffects.Add(ParticleEnums.PAINT4.ToString(), m_Paint4Particle);
+            m_ParticleEffects.Add(ParticleEnums.PAINT1.ToString(), paint1Particle);
+            m_ParticleEffects.Add(ParticleEnums.PAINT2.ToString(), paint2Particle);
+            m_ParticleEffects.Add(ParticleEnums.PAINT3.ToString(), paint3Particle);
+            m_ParticleEffects.Add(ParticleEnums.PAINT4.ToString(), paint4Particle);
 
             // Must run after the dictionary is filled, because it reads from it; Update and Draw
             // dereference the four slots it assigns.
