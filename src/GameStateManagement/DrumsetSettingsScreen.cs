@@ -148,7 +148,7 @@ namespace GameStateManagement
         /// HandleInput.
         /// </summary>
         private int m_iSelectedDrum = 0;
-        private int m_iSelectedMenuItem = 0;
+        private int m_iSelectedMenuItem = MENU_DRUM_NAME;
 
         /// <summary>
         /// Set while a slider direction is held. When the direction is released, the drum is
@@ -165,7 +165,7 @@ namespace GameStateManagement
         /// Help pop-ups appear only after this time, so the box does not flash while the user is
         /// still moving through items.
         /// </summary>
-        private DateTime m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(1.5));
+        private DateTime m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(GameSettings.HELP_TIME));
         /// <summary>
         /// Slider input is ignored until this time, so the menu-move press does not also nudge a
         /// slider.
@@ -542,7 +542,7 @@ namespace GameStateManagement
                 m_drumModState = DrumSettingsState.MODIFY_DRUMS;
                 m_bDrumHasBeenModified = false;
                 m_ModifiedDrum = null;
-                m_iSelectedMenuItem = 0;
+                m_iSelectedMenuItem = MENU_DRUM_NAME;
             }
 
             // save user controller settings if they've been modified
@@ -663,7 +663,7 @@ namespace GameStateManagement
 
                 // Adding the drum changes the working kit, so the kit now offers its own save.
                 m_bDrumSetHasBeenModified = true;
-                m_iSelectedMenuItem = 0;
+                m_iSelectedMenuItem = MENU_DRUM_NAME;
 
                 m_drumModState = DrumSettingsState.MODIFY_DRUMS;
                 m_bDrumHasBeenModified = false;
@@ -801,7 +801,7 @@ namespace GameStateManagement
                 }
 
                 m_HelpBox.IsOverHelpArea = true;
-                m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(1.5));
+                m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(GameSettings.HELP_TIME));
             }
 
             if (input.MenuCancel)
@@ -823,7 +823,7 @@ namespace GameStateManagement
                     m_drumModState = DrumSettingsState.MODIFY_DRUMS;
                     // user decided not to save the modifications on this drum
                     m_ModifiedDrum = null;
-                    m_iSelectedMenuItem = 0;
+                    m_iSelectedMenuItem = MENU_DRUM_NAME;
                     m_bDrumHasBeenModified = false;
                 }
             }
@@ -1318,7 +1318,7 @@ namespace GameStateManagement
                 m_HelpBox.IsOverHelpArea = false;
             }
 
-            m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(1.5));
+            m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(GameSettings.HELP_TIME));
         }
 
         /// <summary>

@@ -285,7 +285,7 @@ namespace GameStateManagement
             m_bRandomParticleSelection = false;
             switch (GameSettings.Default.CurrentVisualEffect)
             {
-                case "Sun Flare":
+                case GameSettings.VE_FLARE:
                     {
                         m_PrimaryParticle = m_ParticleEffects[ParticleEnums.HORIZON.ToString()];
                         m_SecondaryParticle = m_ParticleEffects[ParticleEnums.FLARE.ToString()];
@@ -293,7 +293,7 @@ namespace GameStateManagement
                         m_FourthParticle = m_ParticleEffects[ParticleEnums.FLARE3.ToString()];
                         break;
                     }
-                case "Dots":
+                case GameSettings.VE_DOTS:
                     {
                         m_PrimaryParticle = m_ParticleEffects[ParticleEnums.DOTS1.ToString()];
                         // The Dots style deliberately puts DOTS3 in the second slot and DOTS2 in
@@ -303,7 +303,7 @@ namespace GameStateManagement
                         m_FourthParticle = m_ParticleEffects[ParticleEnums.DOTS4.ToString()];
                         break;
                     }
-                case "Fireworks":
+                case GameSettings.VE_FIREWORKS:
                     {
                         m_PrimaryParticle = m_ParticleEffects[ParticleEnums.FIREWORKS1.ToString()];
                         m_SecondaryParticle = m_ParticleEffects[ParticleEnums.FIREWORKS2.ToString()];
@@ -311,7 +311,7 @@ namespace GameStateManagement
                         m_FourthParticle = m_ParticleEffects[ParticleEnums.FIREWORKS4.ToString()];
                         break;
                     }
-                case "Paints":
+                case GameSettings.VE_PAINTS:
                     {
                         m_PrimaryParticle = m_ParticleEffects[ParticleEnums.PAINT1.ToString()];
                         m_SecondaryParticle = m_ParticleEffects[ParticleEnums.PAINT2.ToString()];
@@ -319,7 +319,7 @@ namespace GameStateManagement
                         m_FourthParticle = m_ParticleEffects[ParticleEnums.PAINT4.ToString()];
                         break;
                     }
-                case "Random":
+                case GameSettings.VE_RANDOM:
                     {
                         // Starting set for Random mode; later frames reshuffle the slots through
                         // UpdateRandomParticleSelection.

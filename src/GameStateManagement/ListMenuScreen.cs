@@ -121,11 +121,11 @@ namespace GameStateManagement
                     m_iVisibleStartIndex = selectedEntry;
                 }
 
-                // This assumes eight visible rows. For example, selecting index 10 with a start of
-                // 0 moves the start to 3, showing entries 3 to 10.
-                if (selectedEntry >= (m_iVisibleStartIndex + 8))
+                // For example, selecting index 10 with a start of 0 moves the start to 3, showing
+                // entries 3 to 10.
+                if (selectedEntry >= (m_iVisibleStartIndex + MAX_MENU_COUNT))
                 {
-                    m_iVisibleStartIndex = selectedEntry - 8 + 1;
+                    m_iVisibleStartIndex = selectedEntry - MAX_MENU_COUNT + 1;
                 }
             }
         }

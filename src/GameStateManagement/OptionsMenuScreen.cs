@@ -80,7 +80,7 @@ namespace GameStateManagement
         /// Help text appears only after the focus has rested on an entry for 1.5 seconds; each
         /// focus change restarts this timer.
         /// </summary>
-        DateTime m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(1.5));
+        DateTime m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(GameSettings.HELP_TIME));
         void mnuDrumCategorySelected(object sender, EventArgs e)
         {
             // The help box is closed and marked as not over the help area, so Update does not
@@ -139,11 +139,11 @@ namespace GameStateManagement
 
             m_lstVisualEffects = new ListMenuScreen("Visual Effects");
             
-            m_lstVisualEffects.AddListItem("Dots");
-            m_lstVisualEffects.AddListItem("Fireworks");
-            m_lstVisualEffects.AddListItem("Paints");
-            m_lstVisualEffects.AddListItem("Sun Flare");
-            m_lstVisualEffects.AddListItem("Random");
+            m_lstVisualEffects.AddListItem(GameSettings.VE_DOTS);
+            m_lstVisualEffects.AddListItem(GameSettings.VE_FIREWORKS);
+            m_lstVisualEffects.AddListItem(GameSettings.VE_PAINTS);
+            m_lstVisualEffects.AddListItem(GameSettings.VE_FLARE);
+            m_lstVisualEffects.AddListItem(GameSettings.VE_RANDOM);
 
             MenuEntry mnuThis= (MenuEntry)sender;
             m_lstVisualEffects.SetListPosition(mnuThis.Position.X + LIST_OFFSET_X, mnuThis.Position.Y);
@@ -229,7 +229,7 @@ namespace GameStateManagement
             else
                 m_HelpBox.IsOverHelpArea = false;
 
-            m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(1.5));
+            m_ShowHelpTime = DateTime.Now.Add(TimeSpan.FromSeconds(GameSettings.HELP_TIME));
         }
 
         void mnuListExit(object sender, EventArgs e)

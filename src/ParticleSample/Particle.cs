@@ -77,7 +77,7 @@ namespace ParticleSample
 
             this.TimeSinceStart = 0;
 
-            this.Rotation = ParticleSystem.RandomBetween(0, (float)System.Math.PI * 2);
+            this.Rotation = ParticleSystem.RandomBetween(0, MathHelper.TwoPi);
         }
 
         public void Update(float dt)
