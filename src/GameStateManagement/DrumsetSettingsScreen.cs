@@ -344,46 +344,46 @@ namespace GameStateManagement
             // Every DrumControls value that can appear in ControllerDrums needs an entry here.
             // GetButtonTexture and the draw code index this dictionary directly and would throw on
             // a missing key.
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_A1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerButtonA"));
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_AA1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerButtonA"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_A1, content.Load<Texture2D>("xboxControllerButtonA"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_AA1, content.Load<Texture2D>("xboxControllerButtonA"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_A2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_A1]);
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_AA2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_A1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_B1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerButtonB"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_B1, content.Load<Texture2D>("xboxControllerButtonB"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_B2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_B1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_X1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerButtonX"));
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_XX1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerButtonX"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_X1, content.Load<Texture2D>("xboxControllerButtonX"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_XX1, content.Load<Texture2D>("xboxControllerButtonX"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_X2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_X1]);
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_XX2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_X1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_Y1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerButtonY"));
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_YY1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerButtonY"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_Y1, content.Load<Texture2D>("xboxControllerButtonY"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_YY1, content.Load<Texture2D>("xboxControllerButtonY"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_Y2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_Y1]);
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_YY2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_Y1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_LS1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerLeftShoulder"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_LS1, content.Load<Texture2D>("xboxControllerLeftShoulder"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_LS2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_LS1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_RS1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerRightShoulder"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_RS1, content.Load<Texture2D>("xboxControllerRightShoulder"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_RS2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_RS1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DUP1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerDPad_up"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DUP1, content.Load<Texture2D>("xboxControllerDPad_up"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DUP2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_DUP1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DDOWN1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerDPad_down"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DDOWN1, content.Load<Texture2D>("xboxControllerDPad_down"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DDOWN2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_DDOWN1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DLEFT1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerDPad_left"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DLEFT1, content.Load<Texture2D>("xboxControllerDPad_left"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DLEFT2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_DLEFT1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DRIGHT1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerDPad_right"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DRIGHT1, content.Load<Texture2D>("xboxControllerDPad_right"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_DRIGHT2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_DRIGHT1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_LTHUMB1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerLeftThumbstick"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_LTHUMB1, content.Load<Texture2D>("xboxControllerLeftThumbstick"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_LTHUMB2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_LTHUMB1]);
 
-            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_RTHUMB1, content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("xboxControllerRightThumbstick"));
+            m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_RTHUMB1, content.Load<Texture2D>("xboxControllerRightThumbstick"));
             m_ButtonTextures.Add(CDrumSetSettings.DrumControls.CNTL_RTHUMB2, m_ButtonTextures[CDrumSetSettings.DrumControls.CNTL_RTHUMB1]);
 
             #endregion // 3d model init
@@ -936,9 +936,9 @@ namespace GameStateManagement
                     // play audio sample for current settings
                     m_bModifyingSliderPositive = false;
                     Sound.Play(m_ModifiedDrum.SoundCue,
-                                (float)m_ModifiedDrum.Pitch,
-                                (float)m_ModifiedDrum.Volume,
-                                (float)m_ModifiedDrum.Reverb);
+                                m_ModifiedDrum.Pitch,
+                                m_ModifiedDrum.Volume,
+                                m_ModifiedDrum.Reverb);
                 }
 
                 if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftThumbstickLeft))
@@ -962,9 +962,9 @@ namespace GameStateManagement
                     // play audio sample for current settings
                     m_bModifyingSliderNegative = false;
                     Sound.Play(m_ModifiedDrum.SoundCue,
-                                (float)m_ModifiedDrum.Pitch,
-                                (float)m_ModifiedDrum.Volume,
-                                (float)m_ModifiedDrum.Reverb);
+                                m_ModifiedDrum.Pitch,
+                                m_ModifiedDrum.Volume,
+                                m_ModifiedDrum.Reverb);
                 }
             }
 
@@ -1010,9 +1010,9 @@ namespace GameStateManagement
                     // play audio sample for current settings
                     m_bModifyingSliderPositive = false;
                     Sound.Play(m_ModifiedDrum.SoundCue,
-                                (float)m_ModifiedDrum.Pitch,
-                                (float)m_ModifiedDrum.Volume,
-                                (float)m_ModifiedDrum.Reverb);
+                                m_ModifiedDrum.Pitch,
+                                m_ModifiedDrum.Volume,
+                                m_ModifiedDrum.Reverb);
                 }
 
                 if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftThumbstickLeft))
@@ -1036,9 +1036,9 @@ namespace GameStateManagement
                     // play audio sample for current settings
                     m_bModifyingSliderNegative = false;
                     Sound.Play(m_ModifiedDrum.SoundCue,
-                                (float)m_ModifiedDrum.Pitch,
-                                (float)m_ModifiedDrum.Volume,
-                                (float)m_ModifiedDrum.Reverb);
+                                m_ModifiedDrum.Pitch,
+                                m_ModifiedDrum.Volume,
+                                m_ModifiedDrum.Reverb);
                 }
             }
 
@@ -1083,9 +1083,9 @@ namespace GameStateManagement
                     // play audio sample for current settings
                     m_bModifyingSliderPositive = false;
                     Sound.Play(m_ModifiedDrum.SoundCue,
-                                (float)m_ModifiedDrum.Pitch,
-                                (float)m_ModifiedDrum.Volume,
-                                (float)m_ModifiedDrum.Reverb);
+                                m_ModifiedDrum.Pitch,
+                                m_ModifiedDrum.Volume,
+                                m_ModifiedDrum.Reverb);
                 }
 
                 if (input.IsButtonPress(Buttons.DPadLeft) || input.IsButtonPress(Buttons.LeftThumbstickLeft))
@@ -1109,9 +1109,9 @@ namespace GameStateManagement
                     // play audio sample for current settings
                     m_bModifyingSliderNegative = false;
                     Sound.Play(m_ModifiedDrum.SoundCue,
-                                (float)m_ModifiedDrum.Pitch,
-                                (float)m_ModifiedDrum.Volume,
-                                (float)m_ModifiedDrum.Reverb);
+                                m_ModifiedDrum.Pitch,
+                                m_ModifiedDrum.Volume,
+                                m_ModifiedDrum.Reverb);
                 }
             }
 

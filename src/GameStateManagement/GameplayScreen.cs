@@ -395,10 +395,6 @@ namespace GameStateManagement
         public override void Update(GameTime gameTime, bool
             otherScreenHasFocus, bool coveredByOtherScreen)
         {
-            // The background burst is requested during any second of total game time that is a
-            // multiple of 6, such as 0, 6, 12 and so on. Seconds is the component from 0 to 59, so
-            // the pattern restarts every minute.
-            int nAux = 6;
             bool bUpdateAudioEngine = false;
             bool bUpdateParticles = false;
             bool bUpdateBackground = false;
@@ -427,8 +423,10 @@ namespace GameStateManagement
                 }
             }
 
-
-            if (gameTime.TotalGameTime.Seconds % (nAux) == 0)
+            // The background burst is requested during any second of total game time that is a
+            // multiple of 6, such as 0, 6, 12 and so on. Seconds is the component from 0 to 59, so
+            // the pattern restarts every minute.
+            if (gameTime.TotalGameTime.Seconds % 6 == 0)
             {
                 bUpdateBackground = true;
             }

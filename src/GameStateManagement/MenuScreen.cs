@@ -335,7 +335,7 @@ namespace GameStateManagement
             Vector2 position = new Vector2(m_posXMenuItem, m_posYMenuItem);
 
             Color panelColour = new Color(255, 255, 255, MENU_PANEL_ALPHA);
-            Color shadowColour = new Color((byte)2, (byte)2, (byte)2, (byte)100);
+            Color shadowColour = new Color(2, 2, 2, 100);
             Color arrowColour = new Color(255, 255, 255, 200);
 
             // Make the menu slide into place during transitions, using a

@@ -195,7 +195,7 @@ namespace GameStateManagement
         {
             // The third volume is raised to 3.00 for the preview; mnuListExit restores the saved
             // drum volume.
-            Sound.SetVolumes(GameSettings.Default.SoundVolume, GameSettings.Default.MusicVolume,3.00f); ;
+            Sound.SetVolumes(GameSettings.Default.SoundVolume, GameSettings.Default.MusicVolume,3.00f);
             
             string strCat = m_lstDrumCats.SelectedItem;
             // Hack for the demo version.
