@@ -120,14 +120,6 @@ namespace GameStateManagement
         }
 
         /// <summary>
-        /// The same as MenuSelect.
-        /// </summary>
-        public bool IsMenuSelect()
-        {
-            return MenuSelect;
-        }
-
-        /// <summary>
         /// A key pressed this frame and not the last.
         /// </summary>
         public bool IsNewKeyPress(Keys key)

@@ -83,7 +83,7 @@ namespace GameStateManagement
 
         public override void HandleInput(InputState input)
         {
-            if (input.IsMenuSelect())
+            if (input.MenuSelect)
             {
                 m_bExit = true;
             }
