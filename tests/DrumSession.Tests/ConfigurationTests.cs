@@ -10,7 +10,7 @@ using Xunit;
 namespace DrumSession.Tests
 {
     /// <summary>
-    /// Job 6: the drum configuration screen, its button assignment and its saves.
+    /// The drum configuration screen, its button assignment and its saves.
     /// </summary>
     public class ConfigurationTests
     {

@@ -9,8 +9,8 @@ using Xunit;
 namespace DrumSession.Tests
 {
     /// <summary>
-    /// The drum kit logic under jobs 3, 5 and 6: the drum and kit data, the player's storage, the
-    /// working copy and the beats.
+    /// The drum kit logic under play, the options and the configuration: the drum and kit data,
+    /// the player's storage, the working copy and the beats.
     /// </summary>
     public class DrumSetSettingsTests
     {

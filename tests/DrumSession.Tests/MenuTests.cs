@@ -8,7 +8,7 @@ using Xunit;
 namespace DrumSession.Tests
 {
     /// <summary>
-    /// Job 2, the main menu, and job 4, the pause menu, with the rules of the menus, the input
+    /// The main menu and the pause menu, with the rules of the menus, the input
     /// and the message box they rest on.
     /// </summary>
     public class MenuTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace DrumSession.Tests
 {
     /// <summary>
-    /// Job 5, the options, job 7, the credits, and job 8, the help boxes.
+    /// The options, the credits and the help boxes.
     /// </summary>
     public class OptionsTests
     {

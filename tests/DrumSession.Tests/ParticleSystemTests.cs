@@ -7,7 +7,7 @@ using Xunit;
 namespace DrumSession.Tests
 {
     /// <summary>
-    /// The particle rules under job 3's effects: bursts, lifetimes and the colour cycle.
+    /// The rules of the particle effects: bursts, lifetimes and the colour cycle.
     /// </summary>
     public class ParticleSystemTests
     {

@@ -13,7 +13,7 @@ using Xunit;
 namespace DrumSession.Tests
 {
     /// <summary>
-    /// Job 3: playing the drums on the gameplay screen, its effects and the rules of the kit's
+    /// Playing the drums on the gameplay screen, its effects and the rules of the kit's
     /// controls.
     /// </summary>
     public class PlayTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace DrumSession.Tests
 {
     /// <summary>
-    /// Job 1: the game starts with the intro and its jazz beat over the background; select, or
+    /// The game starts with the intro and its jazz beat over the background; select, or
     /// the end of its 20 seconds, brings the main menu.
     /// </summary>
     public class StartTests
